@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 
 namespace PRT.Printer
 {
-    public partial class PrtBase
+    public partial class BasePrinter
     {
 
         public void GetFileLoadMethodInfo(ref Dictionary<string, string> tmpfDict1)
