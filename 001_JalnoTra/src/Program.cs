@@ -19,7 +19,7 @@ namespace JalnoTra
             try
             {
                 printer.OpenPort();
-                Application.Run(CreateForm(args.Length > 0 ? args[0] : "", printer));
+                CreateForm(args.Length > 0 ? args[0] : "", printer).ShowDialog();
             }
             catch (Exception ex)
             {
