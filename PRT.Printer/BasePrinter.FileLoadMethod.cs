@@ -1,11 +1,4 @@
-using PRT;
 using System.Collections.Generic;
-using System.Data.SqlClient;
-using System.Drawing.Printing;
-using System.IO.Ports;
-using System.Security.Permissions;
-using System.Windows.Forms;
-using System.Xml.Serialization;
 
 namespace PRT.Printer
 {
