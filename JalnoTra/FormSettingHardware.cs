@@ -67,7 +67,7 @@ namespace JalnoTra {
 		public FormSettingHardware(BasePrinter prt) : this() {
 			try {
 				SetPrinter(prt);
-				resByte = printer.GetPrinterHardwareInfo(Command.GetHareWareCommandInfo);//发送获取硬件属性命令给打印机
+				resByte = printer.GetPrinterHardwareInfo(Command.GetHardwareCommandInfo);//发送获取硬件属性命令给打印机
 				GetHardwareInfo(resByte);//解析打印机返回的硬件属性数据并目标化到UI界面中去展示
 			} catch(Exception ex) {
 				btnWrite.Enabled = false;
@@ -79,7 +79,7 @@ namespace JalnoTra {
 		public void Do(object sender, EventArgs e)
 		{
 			if(sender == btnRead) {
-				resByte = printer.GetPrinterHardwareInfo(Command.GetHareWareCommandInfo);//发送获取硬件属性命令给打印机
+				resByte = printer.GetPrinterHardwareInfo(Command.GetHardwareCommandInfo);//发送获取硬件属性命令给打印机
 				GetHardwareInfo(resByte);//解析打印机返回的硬件属性数据并目标化到UI界面中去展示
 			}
 			// The combo boxes are copied into the fields first, because
@@ -87,7 +87,7 @@ namespace JalnoTra {
 			if(sender == btnWrite) {
 				ReadCmbSelectInfo();//从UI界面上的下拉框中读取打印机硬件属性
 				CreatePrinterSettingsCommand();//根据从UI界面上的下拉框中读取打印机硬件属性参置发送给打印机的byte[]
-				printer.SetPrinterHardwareInfo(byteCommand, Command.SetHareWareCommandInfo);//发送设置打印机属性命令以及从UI界面上的下拉框中读取的打印机硬件属性值给打印机
+				printer.SetPrinterHardwareInfo(byteCommand, Command.SetHardwareCommandInfo);//发送设置打印机属性命令以及从UI界面上的下拉框中读取的打印机硬件属性值给打印机
 				MessageBox.Show(MyResources.SavingSettingOK);
 			}
 			if(sender == btnClose) {
