@@ -9,7 +9,7 @@ namespace JalnoTra
     public class FormPaperWidthSetting : Form
     {
         private BasePrinter printer;
-        private Command_Key kicd;
+        private Command_Key commandKey;
         private PrinterGDS P_GDS;
         private string PrinterName;
         public static string Begin_CMD = "\x1B\x1C& V1 setval ";

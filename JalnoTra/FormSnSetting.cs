@@ -9,7 +9,7 @@ namespace JalnoTra {
 	/// </summary>
 	public class FormSnSetting : Form {
 		private BasePrinter printer;
-		private PRT.Printer.Command_Key kicd;
+		private PRT.Printer.Command_Key commandKey;
 
 		private System.ComponentModel.IContainer components = null;
 		private Button btnSetting;
@@ -26,7 +26,7 @@ namespace JalnoTra {
 
 		public FormSnSetting(BasePrinter print) {
 			printer = print;
-			kicd = new PRT.Printer.Command_Key(print);
+			commandKey = new PRT.Printer.Command_Key(print);
 
 			InitializeComponent();
 

@@ -11,7 +11,7 @@ namespace JalnoTra
     {
         private BasePrinter printer;
         private Boolean IsNewPrinter = false;
-        private PRT.Printer.Command_Key kicd;
+        private PRT.Printer.Command_Key commandKey;
 
         private System.ComponentModel.IContainer components = null;
         private RadioButton rdoVS;
@@ -31,7 +31,7 @@ namespace JalnoTra
         public void SetPrinter(BasePrinter print)
         {
             printer = print;
-            kicd = new PRT.Printer.Command_Key(print);
+            commandKey = new PRT.Printer.Command_Key(print);
 
             // The model name is matched with surrounding commas, so a model whose name is only
             // part of another entry does not match.
@@ -58,7 +58,7 @@ namespace JalnoTra
                     value = (byte)(rdoVS.Checked ? 1 : 0);
                     // For these models the interface option is a key value: 1 for rdoVS and 0
                     // otherwise. The load handler uses the same encoding.
-                    kicd.SetVal((byte)1, PRT.Printer.Command_Key.PARA_usb_interface_select, value);
+                    commandKey.SetVal((byte)1, PRT.Printer.Command_Key.PARA_usb_interface_select, value);
                 }
                 else
                 {
@@ -139,7 +139,7 @@ namespace JalnoTra
                 if (IsNewPrinter)
                 {
                     byte value = 0;
-                    kicd.GetVal((byte)1, PRT.Printer.Command_Key.PARA_usb_interface_select, ref value);
+                    commandKey.GetVal((byte)1, PRT.Printer.Command_Key.PARA_usb_interface_select, ref value);
                     if (value == 1)
                     {
                         rdoVS.Checked = true;
