@@ -42,11 +42,11 @@ namespace JalnoTra {
 		private Label labPrintWidth;
 		private GroupBox groupBoxHardware;
 
-		public void InitLanguage(string tmpfPrtName)
+		public void InitLanguage(string modelName)
 		{
 			Text = GlobalDalnerixVar.TrimPreLangStrFromTitle1(Text);
 		}
-		public void Init1(string tmpfPrtName) { }
+		public void Init1(string modelName) { }
 
 		public void SetPrinter(BasePrinter pr)
 		{

@@ -5,24 +5,24 @@ namespace PRT.Printer
     public partial class BasePrinter
     {
 
-        public void GetFileLoadMethodInfo(ref Dictionary<string, string> tmpfDict1)
+        public void GetFileLoadMethodInfo(ref Dictionary<string, string> fileLoadMethods)
         {
 
             // Keys are copied to a list first, because removing entries while enumerating the
             // dictionary's own key collection would throw.
-            List<string> keyList = new List<string>(tmpfDict1.Keys);//获取所有Key
+            List<string> keyList = new List<string>(fileLoadMethods.Keys);//获取所有Key
 
             //删除Value
-            foreach (string tmpStr in keyList)
+            foreach (string key in keyList)
             {
-                tmpfDict1.Remove(tmpStr);
+                fileLoadMethods.Remove(key);
             }
 
             //增加 Value
 
-            tmpfDict1.Add(this.GetFileLoadMethod_ValueS_01(), this.GetFileLoadMethod_Title_01());
+            fileLoadMethods.Add(this.GetFileLoadMethod_ValueS_01(), this.GetFileLoadMethod_Title_01());
             // Add throws on a duplicate key, so the list must be emptied first.
-            tmpfDict1.Add(this.GetFileLoadMethod_ValueS_02(), this.GetFileLoadMethod_Title_02());
+            fileLoadMethods.Add(this.GetFileLoadMethod_ValueS_02(), this.GetFileLoadMethod_Title_02());
 
         }
 
