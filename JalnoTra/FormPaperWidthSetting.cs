@@ -47,7 +47,7 @@ namespace JalnoTra
            //PARA_print_width
             byte[] width = new byte[1];
             P_GDS.GetVal(PrinterGDS.PARA_print_width, ref width, width.Length);
-            textBox1.Text = Convert.ToInt32(width[0]).ToString();
+            textBox1.Text = width[0].ToString();
            
         }
         private void BtnGet_Click(object sender, EventArgs e)
@@ -79,7 +79,7 @@ namespace JalnoTra
             }
             bool Result = P_GDS.SetVal(PrinterGDS.PARA_print_width, textBox1.Text);
 
-            if (Result == true)
+            if (Result)
             {
                 MessageBox.Show(GlobalLangVar.SLang_All_00210097_14);
 
@@ -95,8 +95,8 @@ namespace JalnoTra
 
         private void textBox1_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Key code 8 is Backspace, which is always let through so digits can be deleted.
-            if (e.KeyChar != 8)
+            // Backspace is always let through so digits can be deleted.
+            if (e.KeyChar != (char)Keys.Back)
             {
                 int Len = textBox1.Text.Length;
                 // A leading '0' is refused only while the box is empty; any other non-digit is

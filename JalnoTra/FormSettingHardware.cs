@@ -121,9 +121,7 @@ namespace JalnoTra {
 			data = (byte)(data & (0xFF - bitshelper[pos]));
 		}
 		public bool GetBit(byte data, int pos) {
-			bool isGot = false;
-			isGot = (data & bitshelper[pos]) > 0;
-			return isGot;
+			return (data & bitshelper[pos]) > 0;
 		}
 		/// <summary>
 		/// Bytes 0-3 are cleared and bytes 4-7 start as 0xFF. Only the five flag bits are then

@@ -9,7 +9,7 @@ namespace JalnoTra {
 	/// </summary>
 	public class FormSnSetting : Form {
 		private BasePrinter printer;
-		private PRT.Printer.Command_Key commandKey;
+		private Command_Key commandKey;
 
 		private System.ComponentModel.IContainer components = null;
 		private Button btnSetting;
@@ -26,7 +26,7 @@ namespace JalnoTra {
 
 		public FormSnSetting(BasePrinter print) {
 			printer = print;
-			commandKey = new PRT.Printer.Command_Key(print);
+			commandKey = new Command_Key(print);
 
 			InitializeComponent();
 
@@ -59,7 +59,7 @@ namespace JalnoTra {
 				return;
 			}
 			byte[] STR3 = new byte[str.Length + str2.Length];
-			str[18] = (byte)(str2.LongLength);
+			str[18] = (byte)str2.Length;
 			str.CopyTo(STR3, 0);
 			str2.CopyTo(STR3, str.Length);
 			printer.WriteData(STR3, STR3.Length);

@@ -11,7 +11,7 @@ namespace JalnoTra
     {
         private BasePrinter printer;
         private Boolean IsNewPrinter = false;
-        private PRT.Printer.Command_Key commandKey;
+        private Command_Key commandKey;
 
         private System.ComponentModel.IContainer components = null;
         private RadioButton rdoVS;
@@ -31,7 +31,7 @@ namespace JalnoTra
         public void SetPrinter(BasePrinter print)
         {
             printer = print;
-            commandKey = new PRT.Printer.Command_Key(print);
+            commandKey = new Command_Key(print);
 
             // The model name is matched with surrounding commas, so a model whose name is only
             // part of another entry does not match.
@@ -54,17 +54,16 @@ namespace JalnoTra
                     printer.OpenPort();
                 if (IsNewPrinter)
                 {
-                    byte value = 0;
-                    value = (byte)(rdoVS.Checked ? 1 : 0);
+                    byte value = (byte)(rdoVS.Checked ? 1 : 0);
                     // For these models the interface option is a key value: 1 for rdoVS and 0
                     // otherwise. The load handler uses the same encoding.
-                    commandKey.SetVal((byte)1, PRT.Printer.Command_Key.PARA_usb_interface_select, value);
+                    commandKey.SetVal(1, Command_Key.PARA_usb_interface_select, value);
                 }
                 else
                 {
                 	byte[] response = new byte[1];
 					//检查是否是会读代码页的机型,SP347_I、RP327X、RP326 等机型的USB切换指令不能读代码页哦，所以。。。
-					if (PRT.Printer.GlobalConst.IsUSBSetRead372000.Contains("," + printer.ModelName + ","))
+					if (GlobalConst.IsUSBSetRead372000.Contains("," + printer.ModelName + ","))
 						response=new byte[3];
 					
 					byte[] nvCodePageCommand = 
@@ -73,7 +72,7 @@ namespace JalnoTra
 	                printer.WriteData(nvCodePageCommand, 8);
 	                System.Threading.Thread.Sleep(10);
 	                
-	                if (PRT.Printer.GlobalConst.IsUSBSetRead372000.Contains("," + printer.ModelName + ","))
+	                if (GlobalConst.IsUSBSetRead372000.Contains("," + printer.ModelName + ","))
 	                {
 	                	int count = printer.ReadData(ref response);
 	                	if (count != 3 || response[0] != 0x37)
@@ -104,10 +103,10 @@ namespace JalnoTra
 	                else {
 	                    usb_subselect_command[7] = 0x31;
 	                }
-	                printer.WriteData(usb_subselect_command, 9);
+	                printer.WriteData(usb_subselect_command, usb_subselect_command.Length);
 	
 	                byte[] nvbackupcommand = {0x1d,0x28,0x45,0x04,0x00,0x02,0x4f,0x55,0x54};
-	                printer.WriteData(nvbackupcommand, 9);
+	                printer.WriteData(nvbackupcommand, nvbackupcommand.Length);
 	
 	                byte[] response1 = new byte[3];
 	                // This reply is read but not checked. Success is shown whether or not it
@@ -116,7 +115,7 @@ namespace JalnoTra
                 }
                 MessageBox.Show(MyResources.SavingSettingOK);
             }
-            catch (Exception ex) {
+            catch (Exception) {
                 // Any exception during the write, including a failure to open the port, ends in
                 // the code-page failure message.
                 MessageBox.Show(MyResources.CodePageFailure);
@@ -139,7 +138,7 @@ namespace JalnoTra
                 if (IsNewPrinter)
                 {
                     byte value = 0;
-                    commandKey.GetVal((byte)1, PRT.Printer.Command_Key.PARA_usb_interface_select, ref value);
+                    commandKey.GetVal(1, Command_Key.PARA_usb_interface_select, ref value);
                     if (value == 1)
                     {
                         rdoVS.Checked = true;
