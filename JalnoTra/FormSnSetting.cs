@@ -46,23 +46,23 @@ namespace JalnoTra {
 		private void btnSetting_Click(object sender, EventArgs e) {
 			// The last header byte, index 18, is overwritten with the serial number's length
 			// before sending.
-			byte[] str = new byte[]{
+			byte[] header = new byte[]{
 				0x1b, 0x1c, 0x26, 0x20, 0x56, 0x31, 0x20, 0x73, 0x65, 0x74, 0x6b, 0x65, 0x79, 0x0d, 0x0a,
 				0x01,0x06,0x00,   0x0A //封包控制指令
 			};
 
-			byte[] str2 = System.Text.Encoding.GetEncoding("ASCII").GetBytes(SNtxt.Text);
+			byte[] snBytes = System.Text.Encoding.GetEncoding("ASCII").GetBytes(SNtxt.Text);
 			// The serial number is limited to 32 ASCII bytes, so the length fits in the single
 			// length byte. Characters outside ASCII are encoded as '?'.
-			if(str2.Length > 32) {
+			if(snBytes.Length > 32) {
 				MessageBox.Show(failStr);
 				return;
 			}
-			byte[] STR3 = new byte[str.Length + str2.Length];
-			str[18] = (byte)str2.Length;
-			str.CopyTo(STR3, 0);
-			str2.CopyTo(STR3, str.Length);
-			printer.WriteData(STR3, STR3.Length);
+			byte[] packet = new byte[header.Length + snBytes.Length];
+			header[18] = (byte)snBytes.Length;
+			header.CopyTo(packet, 0);
+			snBytes.CopyTo(packet, header.Length);
+			printer.WriteData(packet, packet.Length);
 
 			// The pause gives the printer time to answer before the reply is read.
 			System.Threading.Thread.Sleep(100);
@@ -86,8 +86,8 @@ namespace JalnoTra {
 			// saved.
 			if((readBuf[0] == 0x06) && (readBuf[2] == 0x00)) {
 				MessageBox.Show(successStr);
-				PrinterGDS print = new PrinterGDS(printer);
-				print.DoActive(PrinterGDS.DO_save_param_zone);
+				PrinterGDS printerGDS = new PrinterGDS(printer);
+				printerGDS.DoActive(PrinterGDS.DO_save_param_zone);
 			} else {
 				MessageBox.Show(failStr);
 			}
